@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Hides the mode toggles until the countdown ends, and keeps one toggle on at all times.
+/// </summary>
+public class ModeUI : MonoBehaviour
+{
+    [SerializeField]
+    private CountDown countDown;
+    [SerializeField]
+    private ToggleGroup toggleGroup;
+
+    private List<Toggle> allToggles;
+
+    private void OnEnable()
+    {
+        countDown.TimeOutEvent += Activate;
+    }
+    private void OnDisable()
+    {
+        countDown.TimeOutEvent -= Activate;
+    }
+
+    private void Start()
+    {
+        Init();
+    }
+
+    private void Init()
+    {
+        allToggles = new List<Toggle>();
+        // Only toggles that are on at startup are collected, so toggles that start off are never
+        // managed here.
+        var toggles = toggleGroup.ActiveToggles().ToArray();
+        for (int i = 0; i < toggles.Length; i++)
+        {
+            Toggle curToggle = toggles[i];
+            allToggles.Add(curToggle);
+            // Turns off every toggle whose mode differs from the current mode, so the saved mode
+            // decides the starting choice.
+            if (curToggle.GetComponent<ToggleMode>().GetGameMode() != GameModeSystem.Instnace.CurMode)
+                curToggle.isOn = false;
+            curToggle.onValueChanged.AddListener((bool isOn) => {
+                OnToggleClick(curToggle, isOn);
+            });
+
+            curToggle.gameObject.SetActive(false);
+        }
+    }
+
+    private void Activate()
+    {
+        foreach (var toggle in allToggles)
+        {
+            toggle.gameObject.SetActive(true);
+        }
+    }
+
+    private void OnToggleClick(Toggle toggle,bool isOn)
+    {
+        if (isOn)
+        {
+            GameMode curGameMode = toggle.GetComponent<ToggleMode>().GetGameMode();
+            if (GameModeSystem.Instnace.CurMode != curGameMode)
+                GameModeSystem.Instnace.CurMode = curGameMode;
+        }
+        else
+        {
+            // Turning one toggle off switches the others on, so the group never sits with nothing
+            // chosen.
+            foreach (var t in allToggles)
+            {
+                if (t != toggle)
+                {
+                    if (!t.isOn)
+                        t.isOn = true;
+                }
+            }
+        }
+    }
+}
