@@ -126,7 +126,7 @@ namespace UnityEngine
                     var array = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) array.SetValue(CopyValue(a.GetValue(i), map), i);
                     return array;
-                case object v when v.GetType().IsClass && v.GetType().Attributes.HasFlag(TypeAttributes.Serializable) && !(v is string):
+                case object v when v.GetType().IsClass && v.GetType().IsDefined(typeof(SerializableAttribute), false) && !(v is string):
                     var instance = Activator.CreateInstance(v.GetType(), true);
                     CopyFields(v, instance, v.GetType(), typeof(object), map);
                     return instance;
