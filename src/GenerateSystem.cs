@@ -203,7 +203,8 @@ public class GenerateSystem : MonoBehaviour
         var rangeListForItems = new List<int>[allItems.Count];
         for(int i = 0; i < rangeListForItems.Length; i++)
         {
-            var itemAngle = (int)allItems[i].transform.localEulerAngles.z;
+            // The ring angle comes from the position, since the random half turn changes the item's own angle.
+            var itemAngle = (int)(Mathf.Atan2(allItems[i].transform.localPosition.y, allItems[i].transform.localPosition.x) * Mathf.Rad2Deg);
             itemAngle += 360;
             itemAngle %= 360;
             rangeListForItems[i] = GetRangeByCenter(itemAngle, toDisableRange);

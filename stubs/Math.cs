@@ -156,6 +156,10 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float Rad2Deg = (float)(180 / Math.PI);
+
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+
         public static float Abs(float f) => Math.Abs(f);
 
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;

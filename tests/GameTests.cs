@@ -127,17 +127,22 @@ public class GameTests
     }
 
     [Fact]
-    public void Items_OfOneSpawnKeepClearOfRunnersAndEachOtherAndAtMostThreeOfATypeLive()
+    public void Items_NewOnesKeepClearOfRunnersEachOtherAndLiveOnesAndAtMostThreeOfATypeLive()
     {
         var seen = new HashSet<Item>();
+        var caught = false;
+        GenerateSystem.Instance.BroadcastWinnerEvent += loser => caught = true;
         for (int frame = 0; frame < 40 * 60; frame++)
         {
+            var live = Items().Where(i => i.CanBePicked).ToArray();
+            caught = false;
             Host.Frame(frameTime);
             var spawn = Items().Where(seen.Add).ToArray();
-            foreach (var item in spawn)
+            // A catch refills the ring before it moves the runners: that spawn is left out here.
+            foreach (var item in caught ? Array.Empty<Item>() : spawn)
             {
                 Assert.All(new[] { AxisA, AxisB }, axis => Assert.InRange(Math.Abs(Turn(Angle(axis), RingAngle(item))), 18, 180));
-                Assert.All(spawn.Where(other => other != item), other => Assert.InRange(Math.Abs(Turn(RingAngle(other), RingAngle(item))), 19.5, 180));
+                Assert.All(spawn.Concat(live.Where(i => i != null)).Where(other => other != item), other => Assert.InRange(Math.Abs(Turn(RingAngle(other), RingAngle(item))), 19.5, 180));
             }
             Assert.InRange(Items().Count(i => i.ItemType == ItemType.ItemA && i.CanBePicked), 0, 3);
             Assert.InRange(Items().Count(i => i.ItemType == ItemType.ItemB && i.CanBePicked), 0, 3);
