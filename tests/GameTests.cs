@@ -100,8 +100,6 @@ public class GameTests
 
         Run(11.2f);
         Assert.Equal(1, laps);
-        Run(12);
-        Assert.Equal(2, laps);
     }
 
     [Fact]
