@@ -229,7 +229,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Space,
         A,
         O,
@@ -256,8 +255,7 @@ namespace UnityEngine.SceneManagement
 
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public static class SceneManager
