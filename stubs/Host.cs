@@ -50,7 +50,7 @@ namespace UnityEngine
             Input.down.UnionWith(Input.pressed);
             Input.pressed.Clear();
             inFrame = true;
-            foreach (var mb in Behaviours())
+            foreach (var mb in Behaviours(objects))
             {
                 if (mb.live && !mb.started)
                 {
@@ -58,7 +58,7 @@ namespace UnityEngine
                     mb.Send("Start");
                 }
             }
-            foreach (var mb in Behaviours())
+            foreach (var mb in Behaviours(objects))
             {
                 if (mb.live && mb.started) mb.Send("Update");
             }
@@ -87,7 +87,7 @@ namespace UnityEngine
 
         internal static IEnumerable<T> Live<T>() => objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>());
 
-        private static MonoBehaviour[] Behaviours() => objects.SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray();
+        private static MonoBehaviour[] Behaviours(IEnumerable<GameObject> gameObjects) => gameObjects.SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray();
 
         /// <summary>
         /// Awake and OnEnable for the scripts of the active part of a hierarchy that have not had them.
@@ -95,7 +95,7 @@ namespace UnityEngine
         internal static void Wake(GameObject root)
         {
             if (loading) return;
-            foreach (var mb in root.Tree().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray())
+            foreach (var mb in Behaviours(root.Tree()))
             {
                 if (!mb.gameObject.activeInHierarchy) continue;
                 if (!mb.awoken)
@@ -116,7 +116,7 @@ namespace UnityEngine
         /// </summary>
         internal static void Sleep(GameObject root)
         {
-            foreach (var mb in root.Tree().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray()) Sleep(mb);
+            foreach (var mb in Behaviours(root.Tree())) Sleep(mb);
         }
 
         private static void Sleep(MonoBehaviour mb)
