@@ -28,8 +28,9 @@ public static class GameScene
         var camera = Make("Main Camera", null, 0, 0);
         camera.transform.localPosition = new Vector3(0, 0, -10);
         MainCamera = camera.AddComponent<Camera>();
-        MainCamera.backgroundColor = new Color(0.1f, 0.1f, 0.3f);
-        camera.AddComponent<CameraColorChanged>().Set("cam", MainCamera).Set("colors", new[] { new Color(0.1f, 0.1f, 0.3f), new Color(0.3f, 0.1f, 0.2f), new Color(0.1f, 0.3f, 0.2f) });
+        var backgrounds = new[] { new Color(0.1f, 0.1f, 0.3f), new Color(0.3f, 0.1f, 0.2f), new Color(0.1f, 0.3f, 0.2f) };
+        MainCamera.backgroundColor = backgrounds[0];
+        camera.AddComponent<CameraColorChanged>().Set("cam", MainCamera).Set("colors", backgrounds);
 
         // Templates sit under an inactive holder, so that only their copies take part.
         var templates = Make("Templates", null, 0, 0);
