@@ -67,6 +67,8 @@ public static class GameScene
         var group = modes.AddComponent<ToggleGroup>();
         SingleToggle = Mode(GameMode.Single, modes.transform, group);
         FriendToggle = Mode(GameMode.Friend, modes.transform, group);
+        // A toggle group starts with one choice on.
+        FriendToggle.isOn = false;
         modes.AddComponent<ModeUI>().Set("countDown", RoundCountDown).Set("toggleGroup", group);
         Tint = Make("Tint", canvas, 0, 0).AddComponent<Image>();
         Make("Tints", canvas, 0, 0).AddComponent<ColorLerp>().Set("imgs", new[] { Tint, Make("Tint2", canvas, 0, 0).AddComponent<Image>() })

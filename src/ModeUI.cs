@@ -32,17 +32,15 @@ public class ModeUI : MonoBehaviour
     private void Init()
     {
         allToggles = new List<Toggle>();
-        // Only toggles that are on at startup are collected, so toggles that start off are never
-        // managed here.
-        var toggles = toggleGroup.ActiveToggles().ToArray();
+        // Collects every toggle of the group, on or off.
+        var toggles = toggleGroup.GetComponentsInChildren<Toggle>();
         for (int i = 0; i < toggles.Length; i++)
         {
             Toggle curToggle = toggles[i];
             allToggles.Add(curToggle);
-            // Turns off every toggle whose mode differs from the current mode, so the saved mode
-            // decides the starting choice.
-            if (curToggle.GetComponent<ToggleMode>().GetGameMode() != GameModeSystem.Instnace.CurMode)
-                curToggle.isOn = false;
+            // Turns on only the toggle of the current mode, so the saved mode decides the starting
+            // choice.
+            curToggle.isOn = curToggle.GetComponent<ToggleMode>().GetGameMode() == GameModeSystem.Instnace.CurMode;
             curToggle.onValueChanged.AddListener((bool isOn) => {
                 OnToggleClick(curToggle, isOn);
             });

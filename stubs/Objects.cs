@@ -209,9 +209,11 @@ namespace UnityEngine
             return default;
         }
 
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
+
+        public T[] GetComponentsInChildren<T>()
         {
-            return gameObject.Tree().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+            return gameObject.Tree().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).Where(c => c != null).ToArray();
         }
     }
 

@@ -104,7 +104,5 @@ namespace UnityEngine.UI
     public sealed class ToggleGroup : Behaviour
     {
         internal readonly List<Toggle> toggles = new List<Toggle>();
-
-        public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn);
     }
 }

@@ -261,6 +261,8 @@ public class GameTests
     [Fact]
     public void ModeChoice_KeepsOneChoiceOnAndRestartPlaysTheChosenMode()
     {
+        Host.Frame(frameTime);
+        Assert.False(FriendToggle.gameObject.activeSelf);
         PlayOut();
         Assert.True(SingleToggle.isOn);
         Assert.False(FriendToggle.isOn);
