@@ -176,17 +176,18 @@ public class PlayerRotateAxis : MonoBehaviour
     /// <returns></returns>
     private IEnumerator RotateCoroutine()
     {
-        // Both checks use a 1 degree window, so at high speed a frame can jump past the window and
-        // a lap goes uncounted.
         while (true)
         {
+            // Both checks measure across 0/360 with a window of at least one frame's turn, so no
+            // frame jumps past it and no lap goes uncounted.
+            float window = Mathf.Max(1f, CurSpeed * Time.deltaTime);
             // Arms lap counting only once the arm has passed the half-turn angle, so leaving the
             // start angle does not count as a lap.
-            if (!canRecordCycles && Mathf.Abs(transform.localEulerAngles.z - ChangeCanRecordCyclesValueAngle) < 1f)
+            if (!canRecordCycles && Mathf.Abs(Mathf.DeltaAngle(transform.localEulerAngles.z, ChangeCanRecordCyclesValueAngle)) < window)
             {
                 canRecordCycles = true;
             }
-            if (canRecordCycles && Mathf.Abs(transform.localEulerAngles.z - initZeulerAngle) < 1f)
+            if (canRecordCycles && Mathf.Abs(Mathf.DeltaAngle(transform.localEulerAngles.z, initZeulerAngle)) < window)
             {
                 Record();
                 // Disarms straight after reporting so the frames spent near the start angle report

@@ -162,6 +162,13 @@ namespace UnityEngine
 
         public static float Abs(float f) => Math.Abs(f);
 
+        public static float Max(float a, float b) => Math.Max(a, b);
+
+        /// <summary>
+        /// The shortest turn from current to target, -180 to 180 degrees.
+        /// </summary>
+        public static float DeltaAngle(float current, float target) => ((target - current) % 360 + 540) % 360 - 180;
+
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
 
         internal static float Clamp01(float t) => t < 0 ? 0 : t > 1 ? 1 : t;

@@ -26,9 +26,9 @@ public class GameTests
         SceneManager.LoadScene(Name);
     }
 
-    private static void Run(float seconds)
+    private static void Run(float seconds, int framesPerSecond = 60)
     {
-        for (int i = (int)Math.Round(seconds * 60); i > 0; i--) Host.Frame(frameTime);
+        for (int i = (int)Math.Round(seconds * framesPerSecond); i > 0; i--) Host.Frame(1f / framesPerSecond);
     }
 
     private static void Key(KeyCode key)
@@ -100,6 +100,15 @@ public class GameTests
 
         Run(11.2f);
         Assert.Equal(1, laps);
+
+        // At 30 frames a second the top speed turns almost two degrees a frame, and a lap still counts.
+        SceneManager.LoadScene(Name);
+        laps = 0;
+        AxisA.CompleteOneCircleEvent += axis => laps++;
+        AxisB.CompleteOneCircleEvent += axis => laps++;
+        foreach (var key in new[] { KeyCode.Q, KeyCode.Q, KeyCode.Q, KeyCode.O, KeyCode.O, KeyCode.O }) Key(key);
+        Run(6.8f, 30);
+        Assert.Equal(2, laps);
     }
 
     [Fact]
