@@ -270,24 +270,24 @@ public class GenerateSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Ends the round: announces the loser, removes all items, puts the runners on opposite sides
-    /// and restarts them.
+    /// Ends the round: announces the loser, puts the runners on opposite sides, removes all items
+    /// and restarts the runners.
     /// </summary>
     public void Reset(PlayerType loser)
     {
         BroadcastWinnerEvent?.Invoke(loser);
 
-        // Goes backwards because each Destroy raises DestroyEvent, which removes the item from
-        // allItems.
-        for (int i = allItems.Count - 1; i >= 0; i--)
-        {
-            allItems[i].Destroy();
-        }
-
         var rnd = UnityEngine.Random.Range(0, 360);
         playerAxises[0].SetRotateAngle(rnd);
         // Assumes exactly two runners, half a circle apart.
         playerAxises[1].SetRotateAngle(rnd + 180);
+
+        // Goes backwards because each Destroy raises DestroyEvent, which removes the item from
+        // allItems. The last one refills the ring, clear of the runners' new places.
+        for (int i = allItems.Count - 1; i >= 0; i--)
+        {
+            allItems[i].Destroy();
+        }
 
         foreach(var player in playerAxises)
         {

@@ -145,7 +145,7 @@ public class GameTests
             caught = false;
             Host.Frame(frameTime);
             var spawn = Items().Where(seen.Add).ToArray();
-            // A catch refills the ring before it moves the runners: that spawn is left out here.
+            // A catch refills the ring as it removes the live items, which then stand by the new ones: that spawn is left out here.
             foreach (var item in caught ? Array.Empty<Item>() : spawn)
             {
                 Assert.All(new[] { AxisA, AxisB }, axis => Assert.InRange(Math.Abs(Turn(Angle(axis), RingAngle(item))), 18, 180));
