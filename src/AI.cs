@@ -85,13 +85,14 @@ public class AI : MonoBehaviour
     {
         foreach(var col in cols)
         {
+            if (!CanClimb) return;
             var item = col.GetComponentInParent<Item>();
             if (item == null) continue;
 
             if((item.ItemType == myItemType && isCheckingMine) || (item.ItemType != myItemType && !isCheckingMine))
             {
-                // Can fire once per matching collider, so several hits in one frame give several
-                // chances to jump.
+                // Can fire once per matching collider until a jump starts the cooldown, so several hits
+                // in one frame give several chances to jump, but never two jumps.
                 DecideToClimb();
             }
         }
