@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): UI components, events and pointer input.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
