@@ -57,7 +57,7 @@ static string Status()
     var items = UnityEngine.Object.FindObjectsOfType<Item>();
     var names = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject.name).ToArray();
     var restart = GameScene.Restart;
-    return FormattableString.Invariant($"t={(int)Time.time} timer={GameScene.Timer.text} mode={GameModeSystem.Instnace.CurMode} ai={On(GameScene.Ai)} panelA={On(GameScene.PanelA)} guides={On(GameScene.GuideA)},{On(GameScene.GuideB)}")
+    return FormattableString.Invariant($"t={(int)Time.time} timer={GameScene.Timer.text} mode={GameModeSystem.Instance.CurMode} ai={On(GameScene.Ai)} panelA={On(GameScene.PanelA)} guides={On(GameScene.GuideA)},{On(GameScene.GuideB)}")
         + FormattableString.Invariant($" A={Runner(GameScene.AxisA, GameScene.ClimbA)} B={Runner(GameScene.AxisB, GameScene.ClimbB)} items={items.Count(i => i.ItemType == ItemType.ItemA)},{items.Count(i => i.ItemType == ItemType.ItemB)}")
         + FormattableString.Invariant($" score={Score(GameScene.ScoreA)},{Score(GameScene.ScoreB)} sound={Sound(GameScene.SoundA)},{Sound(GameScene.SoundB)} fx={names.Count(n => n == "DieEffect(Clone)")}")
         + FormattableString.Invariant($" bg={Hex(GameScene.MainCamera.backgroundColor)} tint={Hex(GameScene.Tint.color)} spin={Math.Round(GameScene.Spinner.localEulerAngles.z) % 360} props={names.Count(n => n.StartsWith("Prop"))}")

@@ -13,7 +13,7 @@ public class GameModeSystem : MonoBehaviour
     private GameObject friendInputGo;
     private GameObject aiControllerGo;
 
-    public static GameModeSystem Instnace { get; private set; }
+    public static GameModeSystem Instance { get; private set; }
 
     public GameMode CurMode { get; set; }
 
@@ -29,9 +29,9 @@ public class GameModeSystem : MonoBehaviour
 
     private void Init()
     {
-        if(Instnace == null)
+        if(Instance == null)
         {
-            Instnace = this;
+            Instance = this;
         }
         else
         {

@@ -39,7 +39,7 @@ public class ModeUI : MonoBehaviour
             allToggles.Add(curToggle);
             // Turns on only the toggle of the current mode, so the saved mode decides the starting
             // choice.
-            curToggle.isOn = curToggle.GetComponent<ToggleMode>().GetGameMode() == GameModeSystem.Instnace.CurMode;
+            curToggle.isOn = curToggle.GetComponent<ToggleMode>().GetGameMode() == GameModeSystem.Instance.CurMode;
             curToggle.onValueChanged.AddListener((bool isOn) => {
                 OnToggleClick(curToggle, isOn);
             });
@@ -61,8 +61,8 @@ public class ModeUI : MonoBehaviour
         if (isOn)
         {
             GameMode curGameMode = toggle.GetComponent<ToggleMode>().GetGameMode();
-            if (GameModeSystem.Instnace.CurMode != curGameMode)
-                GameModeSystem.Instnace.CurMode = curGameMode;
+            if (GameModeSystem.Instance.CurMode != curGameMode)
+                GameModeSystem.Instance.CurMode = curGameMode;
         }
         else
         {

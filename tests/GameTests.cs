@@ -278,13 +278,13 @@ public class GameTests
 
         Click(FriendToggle);
         Assert.False(SingleToggle.isOn);
-        Assert.Equal(GameMode.Friend, GameModeSystem.Instnace.CurMode);
+        Assert.Equal(GameMode.Friend, GameModeSystem.Instance.CurMode);
         Click(SingleToggle);
         Assert.False(FriendToggle.isOn);
-        Assert.Equal(GameMode.Single, GameModeSystem.Instnace.CurMode);
+        Assert.Equal(GameMode.Single, GameModeSystem.Instance.CurMode);
         Click(SingleToggle);
         Assert.True(FriendToggle.isOn);
-        Assert.Equal(GameMode.Friend, GameModeSystem.Instnace.CurMode);
+        Assert.Equal(GameMode.Friend, GameModeSystem.Instance.CurMode);
 
         Restart.GetComponent<Button>().onClick.Invoke();
         Host.Frame(frameTime);
