@@ -7,10 +7,10 @@ public class Destructor : MonoBehaviour
 
     private void Update()
     {
-        CheckAndDestory();
+        CheckAndDestroy();
     }
 
-    private void CheckAndDestory()
+    private void CheckAndDestroy()
     {
         var col = Physics2D.OverlapCircle(transform.position, checkRadius, checkLayer);
 
