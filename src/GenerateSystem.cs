@@ -42,7 +42,7 @@ public class GenerateSystem : MonoBehaviour
     {
         foreach(var player in playerCompletedOneCircleDict.Keys)
         {
-            player.CompleteOneCircleEvent -= CompleteOnCircle;
+            player.CompleteOneCircleEvent -= CompleteOneCircle;
         }
     }
 
@@ -63,7 +63,7 @@ public class GenerateSystem : MonoBehaviour
         foreach(var player in playerAxises)
         {
             playerCompletedOneCircleDict[player] = false;
-            player.CompleteOneCircleEvent += CompleteOnCircle;
+            player.CompleteOneCircleEvent += CompleteOneCircle;
         }
 
         InitItemConfig();
@@ -104,7 +104,7 @@ public class GenerateSystem : MonoBehaviour
         allItems = new List<Item> { };
     }
 
-    private void CompleteOnCircle(PlayerRotateAxis player)
+    private void CompleteOneCircle(PlayerRotateAxis player)
     {
         playerCompletedOneCircleDict[player] = true;
 
