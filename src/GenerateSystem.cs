@@ -161,7 +161,7 @@ public class GenerateSystem : MonoBehaviour
                 var lookDir = Quaternion.AngleAxis(angle, transform.forward) * transform.right;
 
                 var pos = transform.position + lookDir * createRadius;
-                var item = Instantiate(itemTemplateDict[itemType], pos, Quaternion.identity).GetComponent<Item>();
+                var item = Instantiate(itemTemplateDict[itemType], pos, Quaternion.identity);
                 item.Init();
                 item.transform.parent = itemParentTransDict[itemType]; // add item to its group
 
